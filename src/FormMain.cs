@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Configuration;
 using BLSoft;
 using System.Data;
 using System.Drawing;
@@ -19,9 +20,10 @@ namespace dummyReader
     public partial class FormMain : Form
     {
         private const string MYSQL_DATETIME_FORMAT = "yyyy-MM-dd HH:mm:ss";
-        private const string URL = "https://api.ap.org/media/v/content/feed?q=productid:{0}&include=*&page_size=10";
-        private const string URL_FOLLOWED_TOPIC = "https://api.ap.org/media/v/content/feed?q=followedtopicid:{0}&include=*&page_size=10";
-        private const string URL_FOLLOWED_TOPICS = "https://api.ap.org/media/v/account/followedtopics";
+        private static readonly string API = ConfigurationManager.AppSettings["APMediaAPI"];
+        private static readonly string URL = API + "content/feed?q=productid:{0}&include=*&page_size=10";
+        private static readonly string URL_FOLLOWED_TOPIC = API + "content/feed?q=followedtopicid:{0}&include=*&page_size=10";
+        private static readonly string URL_FOLLOWED_TOPICS = API + "account/followedtopics";
 
         private bool ignoreEvents = false;
         private AgentStatus agentStatus;
@@ -918,7 +920,8 @@ namespace dummyReader
 
         private void textBoxFlowURL_TextChanged(object sender, EventArgs e)
         {
-
+            if (ignoreEvents) return;
+            flowURL = textBoxFlowURL.Text;
         }
 
         private void textBoxApikey_TextChanged(object sender, EventArgs e)
