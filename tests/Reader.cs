@@ -29,18 +29,23 @@ namespace ReaderTests
 
         public StandIns()
         {
-            string stubs = Path.Combine(Reader.Dir, "..", "..", "..", "..", "stubs");
             File.WriteAllText(Reader.FlowData, "{\"DBLocation\": \"localhost\", \"DBName\": \"superticker_test\"}");
             Reader.Serve(new { }, new object[0]);
-            foreach (string args in new[] { "apmedia.py 8301 " + Reader.Key + " " + Reader.ApData, "flow.py 8302 " + Reader.FlowData })
+            Start("apmedia.py", 8301, Reader.Key + " " + Reader.ApData);
+            Start("flow.py", 8302, Reader.FlowData);
+        }
+
+        /// <summary>
+        /// Starts the stand-in on this port and waits until it answers.
+        /// </summary>
+        private void Start(string script, int port, string args)
+        {
+            string path = Path.Combine(Reader.Dir, "..", "..", "..", "..", "stubs", script);
+            servers.Add(Process.Start(new ProcessStartInfo("python3", path + " " + port + " " + args) { UseShellExecute = false }));
+            for (int i = 0; ; i++)
             {
-                servers.Add(Process.Start(new ProcessStartInfo("python3", Path.Combine(stubs, args)) { UseShellExecute = false }));
-                int port = args.StartsWith("flow") ? 8302 : 8301;
-                for (int i = 0; ; i++)
-                {
-                    try { new TcpClient("127.0.0.1", port).Close(); break; }
-                    catch (SocketException) { if (i == 100) throw; Thread.Sleep(100); }
-                }
+                try { new TcpClient("127.0.0.1", port).Close(); break; }
+                catch (SocketException) { if (i == 100) throw; Thread.Sleep(100); }
             }
         }
 
