@@ -232,7 +232,7 @@ namespace dummyReader
         }
 
         /// <summary>
-        /// Returns false instead of throwing. The reason is only in the error log.
+        /// Returns false instead of throwing. The reason goes to the error log and errMsg.
         /// </summary>
         private bool DBConnect()
         {
@@ -242,6 +242,7 @@ namespace dummyReader
             }
             catch (Exception ex)
             {
+                errMsg = ex.Message;
                 ErrorLog.Log(ErrorLogType.Error, instanceName + ": Error connecting to the database: " + ex.Message);
                 return false;
             }
@@ -673,7 +674,7 @@ namespace dummyReader
                                     string f = r.GetString(1);
                                     h.priority = r.GetInt32(2);
                                     if (!r.IsDBNull(3)) h.headline = r.GetString(3);
-                                    h.story = r.GetString(4);
+                                    if (!r.IsDBNull(4)) h.story = r.GetString(4);
                                     // Only the first row per datafeedChar goes into the map, and
                                     // only rows in the map can be deleted below, so later rows
                                     // sharing that value stay in the table.

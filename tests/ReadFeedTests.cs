@@ -40,7 +40,8 @@ namespace ReaderTests
         [Fact]
         public void TheNextReadUpdatesRanksAndDeletesButKeepsAnEmptyTopic()
         {
-            Serve(new[] { Item("a", "A"), Item("b", "B"), Item("c", "C") }, new[] { Item("s", "S") });
+            // "a" comes first without an extended headline, so its storyText is stored as NULL.
+            Serve(new[] { new { itemid = "a", headline = "A" }, Item("b", "B"), Item("c", "C") }, new[] { Item("s", "S") });
             FormMain form = Open(Settings("Desk R", "Top News|Sports|", enabled: true));
             Read(form);
             string idOfA = Rows("SELECT id FROM story WHERE datafeedChar='a'").Single();
