@@ -721,10 +721,10 @@ namespace dummyReader
                                         dbCommand.Parameters.AddWithValue("@id", existingHeadlines[h.id].id);
                                         dbCommand.ExecuteNonQuery();
                                     }
-                                    catch (Exception exURL)
+                                    catch (Exception exSU)
                                     {
-                                        errMsg = exURL.Message;
-                                        ErrorLog.Log(ErrorLogType.Error, instanceName + ": " + exURL.Message);
+                                        errMsg = exSU.Message;
+                                        ErrorLog.Log(ErrorLogType.Error, instanceName + ": " + exSU.Message);
                                     }
                                 }
                                 // Marked whether or not an update was needed, so the delete pass
